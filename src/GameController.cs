@@ -205,9 +205,9 @@ public class GameController : MonoBehaviour {
 
     private void CheckHighScore()
     {
-        // Only indices 0 to 8 are compared. The first slot the time equals or beats receives it,
+        // All ten slots are compared. The first slot the time equals or beats receives it,
         // so the list stays in descending order.
-        for (int i = 0; i < _scores.Count - 1; i++)
+        for (int i = 0; i < _scores.Count; i++)
         {
             if (_gameTime >= _scores[i])
             {
@@ -594,6 +594,7 @@ public class GameController : MonoBehaviour {
     public void ContinueGame()
     {
         QuitMenu.SetActive(false);
+        quitVis = false;
     }
 
     // Game Over

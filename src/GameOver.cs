@@ -11,7 +11,6 @@ public class GameOver : MonoBehaviour
 
     public void ContinueGame ()
     {
-        // This only hides the quit menu. The controller's quitVis flag is not reset here.
         GameController.instance.ContinueGame();
     }
     public void ReloadLevel()
