@@ -59,8 +59,9 @@ namespace UnityEngine
 
 		internal static void Step()
 		{
-			var live = GameObject.Live().ToList();
+			var live = GameObject.Live();
 			var bodies = live.Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null).ToList();
+			var withBody = bodies.Select(b => b.gameObject).ToHashSet();
 			foreach (Rigidbody2D body in bodies.Where(b => !b.IsSleeping()))
 				body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
 			var colliders = live.SelectMany(g => g.components.OfType<Collider2D>()).ToList();
@@ -68,7 +69,7 @@ namespace UnityEngine
 			// As in Unity, two colliders meet only where at least one of them has a body.
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
-					if (colliders[i].gameObject != colliders[j].gameObject && bodies.Exists(b => b.gameObject == colliders[i].gameObject || b.gameObject == colliders[j].gameObject)
+					if (colliders[i].gameObject != colliders[j].gameObject && (withBody.Contains(colliders[i].gameObject) || withBody.Contains(colliders[j].gameObject))
 						&& Overlap(colliders[i], colliders[j]))
 						now.Add((colliders[i], colliders[j]));
 			foreach (var (a, b) in now.Where(p => !touching.Contains(p)))

@@ -61,7 +61,7 @@ namespace UnityEngine
 				Attach(c);
 		}
 
-		internal static IEnumerable<GameObject> Live() => all.Where(g => g.activeSelf && !g.destroyed).ToList();
+		internal static List<GameObject> Live() => all.Where(g => g.activeSelf && !g.destroyed).ToList();
 
 		Component Attach(Component c)
 		{

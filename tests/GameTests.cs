@@ -8,7 +8,7 @@ using Xunit;
 
 // Each test starts the game as its start program does, with prefs of its own, and plays it
 // through the typed commands and the frames that the program runs.
-public class GameTests
+public class GameTests : System.IDisposable
 {
 	public GameTests()
 	{
@@ -16,6 +16,8 @@ public class GameTests
 		UnityEngine.Random.InitState(7);
 		Game.Begin();
 	}
+
+	public void Dispose() => File.Delete(PlayerPrefs.path);
 
 	static string Run(string commands) => string.Concat(commands.Split('\n').Select(Game.Command));
 	static T[] All<T>() where T : Component => Object.FindObjectsOfType<T>();
@@ -121,6 +123,7 @@ public class GameTests
 		Assert.True(Round.PlayerMoving);
 		Run("wait 1");
 		Assert.InRange(Player.position.x, 8.6f, 8.75f);
+		Assert.False(Round.PlaceBounds);
 		Run("axis Horizontal 0\nwait 0.1");
 		Assert.False(Round.PlayerMoving);
 	}
@@ -159,12 +162,20 @@ public class GameTests
 			.Select(d => System.Math.Abs(d.x) > System.Math.Abs(d.y) ? (d.x > 0 ? 1 : 3) : (d.y > 0 ? 2 : 4));
 		Assert.Equal(new[] { 1, 2, 3, 4 }, directions.OrderBy(d => d));
 		Assert.True(SoundManager.instance.TurretFire.isPlaying);
+		var right = All<BulletBehavior>().Single(b => b.transform.position.x > turret.transform.position.x + 0.1f).transform.position;
+		Spawn(Round.RedEnemy, right.x + 0.3f, right.y);
+		Run("wait 0.1");
+		Assert.Equal(3, All<BulletBehavior>().Length);
+		Assert.Equal("$0001", Round.CreditText.text);
 		Run("wait 2");
 		Assert.Empty(All<BulletBehavior>());
+		Spawn(Round.RedEnemy, turret.transform.position.x, turret.transform.position.y);
+		Run("wait 0.04");
+		Assert.Equal(2, turret.Health);
 		turret.Health = 0;
 		Run("wait 0.02");
 		Assert.Empty(All<TurretBehavior>());
-		Assert.Single(All<DestroyWhenDone>());
+		Assert.Equal(2, All<DestroyWhenDone>().Length);
 	}
 
 	[Fact]
