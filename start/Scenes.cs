@@ -30,9 +30,9 @@ public static class Scenes
 	}
 
 	// Prefabs stay inactive in the scene; Instantiate makes active copies.
-	static GameObject Prefab(string name, string tag, Color color, float scale = 1)
+	static GameObject Prefab(string name, string tag, Color color)
 	{
-		var g = Make(name, tag: tag, scale: scale);
+		var g = Make(name, tag: tag);
 		g.SetActive(false);
 		g.AddComponent<SpriteRenderer>().color = color;
 		return g;
@@ -45,13 +45,11 @@ public static class Scenes
 		return source;
 	}
 
-	static T Box<T>(GameObject g, float size, bool trigger = false) where T : Collider2D, new()
+	static void Box(GameObject g, float width, float height, bool trigger = false)
 	{
-		var c = g.AddComponent<T>();
-		c.isTrigger = trigger;
-		if (c is BoxCollider2D box)
-			box.size = new Vector2(size, size);
-		return c;
+		var box = g.AddComponent<BoxCollider2D>();
+		box.isTrigger = trigger;
+		box.size = new Vector2(width, height);
 	}
 
 	// Every scene holds one, so the game can start in any of them.
@@ -94,7 +92,7 @@ public static class Scenes
 	{
 		var g = Prefab(colour + "Enemy", tag ?? colour + "Enemy", color);
 		g.AddComponent<Rigidbody2D>();
-		Box<BoxCollider2D>(g, 0.4f);
+		Box(g, 0.4f, 0.4f);
 		var enemy = g.AddComponent<EnemyBehavior>();
 		enemy.Speed = 50;
 		enemy.EnemyColour = kind;
@@ -165,20 +163,20 @@ public static class Scenes
 		shot.speed = 250;
 		shot.LifeTime = 2;
 		var turretObject = Prefab("Turret", "Turret", new Color(0.3f, 0.3f, 1));
-		Box<BoxCollider2D>(turretObject, 0.4f);
+		Box(turretObject, 0.4f, 0.4f);
 		var turret = turretObject.AddComponent<TurretBehavior>();
 		turret.Health = 3;
 		turret.projectile = bullet;
 		turret.TimeBetweenFire = 1;
 		turret.DestroyEffect = explosion;
 		var trap = Prefab("BlockTrap", "BlockTrap", new Color(0.5f, 0.5f, 0.5f));
-		Box<BoxCollider2D>(trap, 0.5f);
+		Box(trap, 0.5f, 0.5f);
 		trap.AddComponent<BlockTrapBehavior>().DestroyEffect = explosion;
 
 		var player = Make("Player", 3, -2, "Player", 0.5f);
 		player.AddComponent<SpriteRenderer>();
 		player.AddComponent<Rigidbody2D>();
-		Box<BoxCollider2D>(player, 1);
+		Box(player, 1, 1);
 		var move = player.AddComponent<PlayerMove>();
 		move.Speed = 5;
 		move.mainCamera = cam;
@@ -189,8 +187,10 @@ public static class Scenes
 		var blockObject = Make("DefendBlock");
 		blockObject.AddComponent<SpriteRenderer>();
 		blockObject.AddComponent<Animator>();
-		Box<BoxCollider2D>(blockObject, 1);
-		Box<CircleCollider2D>(blockObject, 0, true).radius = 1.5f;
+		Box(blockObject, 1, 1);
+		var field = blockObject.AddComponent<CircleCollider2D>();
+		field.isTrigger = true;
+		field.radius = 1.5f;
 		var block = blockObject.AddComponent<DefendBlockBehavior>();
 		block.BGRythmLoop = new AudioClip("rhythm loop");
 		block.BGRythmLoopFast = new AudioClip("rhythm loop fast");
@@ -202,12 +202,12 @@ public static class Scenes
 		block.DamageOneEffect.duration = block.DamageTwoEffect.duration = float.PositiveInfinity;
 
 		var bound = Make("PlaceBound");
-		Box<BoxCollider2D>(bound, 1, true).size = new Vector2(16, 8);
+		Box(bound, 16, 8, true);
 		bound.AddComponent<PlaceBound>();
 		foreach (var (x, y, w, h) in new[] { (0, 11, 32, 2), (0, -11, 32, 2), (15, 0, 2, 24), (-15, 0, 2, 24) })
 		{
 			var border = Make("Border", x, y);
-			Box<BoxCollider2D>(border, 1).size = new Vector2(w, h);
+			Box(border, w, h);
 			border.AddComponent<DestroyOnEntry>();
 		}
 	}

@@ -124,16 +124,18 @@ namespace UnityEngine
 				routines.Add((r.owner, r.body, Time.time + ((r.body.Current as WaitForSeconds)?.seconds ?? 0), Time.frameCount));
 		}
 
-		internal static void RunCoroutines(bool clear = false)
+		internal static void RunCoroutines()
 		{
 			var due = routines.ToList();
 			routines.Clear();
-			foreach (var r in due.Where(r => !clear && r.owner != null))
+			foreach (var r in due.Where(r => r.owner != null))
 				if (r.frame < Time.frameCount && Time.time >= r.resumeAt)
 					Resume(r);
 				else
 					routines.Add(r);
 		}
+
+		internal static void ClearCoroutines() => routines.Clear();
 	}
 
 	// The host's part: one frame of the player loop, and a clean start.
@@ -171,7 +173,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			GameObject.all.ToList().ForEach(Remove);
-			MonoBehaviour.RunCoroutines(true);
+			MonoBehaviour.ClearCoroutines();
 			Object.doomed.Clear();
 			Input.Reset();
 			Application.quitRequested = false;
