@@ -105,7 +105,7 @@ namespace UnityEngine
 	{
 		static Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 		static List<(MonoBehaviour owner, IEnumerator body, float resumeAt, int frame)> routines = new List<(MonoBehaviour, IEnumerator, float, int)>();
-		internal bool awoken, started;
+		internal bool started;
 
 		// Messages are found by name, private or public, as Unity does.
 		internal void Send(string message, object arg = null)
@@ -149,8 +149,8 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.time = Time.frameCount * Time.deltaTime;
 			Input.BeginFrame();
-			var fresh = Behaviours(b => !b.awoken);
-			fresh.ForEach(b => { b.awoken = true; b.Send("Awake"); });
+			var fresh = Behaviours(b => !b.started);
+			fresh.ForEach(b => b.Send("Awake"));
 			fresh.ForEach(b => { b.started = true; b.Send("Start"); });
 			Behaviours(b => b.started).ForEach(b => b.Send("FixedUpdate"));
 			Physics2D.Step();
