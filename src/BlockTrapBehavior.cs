@@ -18,7 +18,7 @@ public class BlockTrapBehavior : MonoBehaviour
 		// Checked every frame, so trap destruction happens on the frame after an enemy hit brings
 		// Health to zero or below.
 		if (Health <= 0) {
-			ParticleSystem explosion = Instantiate(DestroyEffect, transform.position, Quaternion.identity) as ParticleSystem;
+			ParticleSystem explosion = Instantiate(DestroyEffect, transform.position, Quaternion.identity);
 			explosion.Play();
 			Destroy(gameObject);
 		}

@@ -72,7 +72,7 @@ public class DefendBlockBehavior : MonoBehaviour
 				// cannot restart the game-over sequence.
 				Health = 201;
 				//Explosion
-				ParticleSystem explosion = Instantiate(ExplosionEffect, transform.position, Quaternion.identity) as ParticleSystem;
+				ParticleSystem explosion = Instantiate(ExplosionEffect, transform.position, Quaternion.identity);
 				explosion.Play();
 				ExplosionSound.Play();
 				// The block is hidden rather than destroyed so the coroutine keeps running for its

@@ -21,7 +21,7 @@ public class EnemyBehavior : MonoBehaviour
 	{
 		Vector3 pos = this.transform.position;
 		// Enemies always head for the world origin, where the block sits.
-		direction = (Vector2)((Vector3.zero - pos).normalized);
+		direction = (Vector3.zero - pos).normalized;
 
 		_rb = GetComponent<Rigidbody2D>();
 	}
@@ -30,7 +30,7 @@ public class EnemyBehavior : MonoBehaviour
 	void FixedUpdate()
 	{
 		dist = Vector2.Distance(transform.position, Vector2.zero);
-		direction = (Vector2)((Vector3.zero - transform.position).normalized);
+		direction = (Vector3.zero - transform.position).normalized;
 
 		// Velocity is zeroed before each push so the speed stays at Speed instead of building up
 		// every physics step.
@@ -140,7 +140,7 @@ public class EnemyBehavior : MonoBehaviour
 	public void KillWithExplosion()
 	{
 		SoundManager.instance.PlaySingle(OnCollisionSound);
-		ParticleSystem explosion = Instantiate(ExplosionEffect, transform.position, Quaternion.identity) as ParticleSystem;
+		ParticleSystem explosion = Instantiate(ExplosionEffect, transform.position, Quaternion.identity);
 		explosion.startColor = GetComponent<SpriteRenderer>().color;
 		explosion.Play();
 

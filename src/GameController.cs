@@ -530,42 +530,42 @@ public class GameController : MonoBehaviour {
         switch (colour)
         {
             case EnemyColours.Blue:
-                temp = (GameObject)Instantiate(BlueEnemy, pos, Quaternion.identity);
+                temp = Instantiate(BlueEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.Green:
-                temp = (GameObject)Instantiate(GreenEnemy, pos, Quaternion.identity);
+                temp = Instantiate(GreenEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.LightGreen:
-                temp = (GameObject)Instantiate(LightGreenEnemy, pos, Quaternion.identity);
+                temp = Instantiate(LightGreenEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.Pink:
-                temp = (GameObject)Instantiate(PinkEnemy, pos, Quaternion.identity);
+                temp = Instantiate(PinkEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.Purple:
-                temp = (GameObject)Instantiate(PurpleEnemy, pos, Quaternion.identity);
+                temp = Instantiate(PurpleEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.Red:
-                temp = (GameObject)Instantiate(RedEnemy, pos, Quaternion.identity);
+                temp = Instantiate(RedEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.Turquoise:
-                temp = (GameObject)Instantiate(TurquoiseEnemy, pos, Quaternion.identity);
+                temp = Instantiate(TurquoiseEnemy, pos, Quaternion.identity);
                 break;
 
             case EnemyColours.Yello:
-                temp = (GameObject)Instantiate(YellowEnemy, pos, Quaternion.identity);
+                temp = Instantiate(YellowEnemy, pos, Quaternion.identity);
                 // This base scale is overwritten only when the size is not Normal, and yellows are
                 // always Normal here.
                 temp.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
                 break;
 
             default:
-                temp = (GameObject)Instantiate(RedEnemy, pos, Quaternion.identity);
+                temp = Instantiate(RedEnemy, pos, Quaternion.identity);
                 break;
         }
 

@@ -39,7 +39,7 @@ public class TurretBehavior : MonoBehaviour {
         if (Health <= 0)
         {
             // Instantiate Effect
-            ParticleSystem temp = (ParticleSystem)Instantiate(DestroyEffect, transform.position, Quaternion.identity);
+            ParticleSystem temp = Instantiate(DestroyEffect, transform.position, Quaternion.identity);
             temp.Play();
 
             Destroy(gameObject);
@@ -51,7 +51,7 @@ public class TurretBehavior : MonoBehaviour {
         // SFX
         SoundManager.instance.PlayTurretFire();
 
-        GameObject bulle = (GameObject)Instantiate(projectile, transform.position + offset, Quaternion.identity);
+        GameObject bulle = Instantiate(projectile, transform.position + offset, Quaternion.identity);
         // The direction codes are 1 right, 2 up, 3 left, 4 down, matching the offsets passed in.
         bulle.gameObject.GetComponent<BulletBehavior>().Fire(direction);
     }
