@@ -145,7 +145,6 @@ public class DefendBlockBehavior : MonoBehaviour
 	void OnTriggerEnter2D(Collider2D col)
 	{
 		if (col.gameObject.tag.Contains("Yellow")) {
-			EnemyBehavior behavior = (EnemyBehavior)col.gameObject.GetComponent(typeof(EnemyBehavior));
 			Destroy(col.gameObject);
 			// Position is read after Destroy, which is deferred to the end of the frame, so the
 			// transform is still valid here.
